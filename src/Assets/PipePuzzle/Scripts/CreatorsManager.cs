@@ -56,7 +56,7 @@ public class CreatorsManager : MonoBehaviour
             spawns.Add(tmp);
             runningSpawns++;
         }
-        else if (currentWave == 4) // 2 creator 1 on each axis
+        else if (currentWave >= 4) // 2 creator 1 on each axis
         {
             GameObject tmp = Instantiate(spawnPrefab);
             yield return new WaitForEndOfFrame();
