@@ -63,7 +63,7 @@ public static class Player
                     Input.SetAxis(words[1], 1);
                     break;
                 case "wait":
-                    for (float t = Number(words[1]); t > 0.001f; t -= Engine.deltaTime)
+                    for (int frames = (int)Math.Round(Number(words[1]) / Engine.deltaTime); frames > 0; frames--)
                         Engine.Frame();
                     return "";
                 case "show":

@@ -130,10 +130,12 @@ public static class Engine
         }
         catch (TargetInvocationException e)
         {
-            Debug.Log(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+            Log(e.InnerException);
             return null;
         }
     }
+
+    private static void Log(Exception e) => Debug.Log(e.GetType().Name + ": " + e.Message);
 
     // Runs a coroutine to its next yield and keeps it for what it waits on
     internal static void Step(MonoBehaviour owner, IEnumerator routine)
@@ -145,7 +147,7 @@ public static class Engine
         }
         catch (Exception e)
         {
-            Debug.Log(e.GetType().Name + ": " + e.Message);
+            Log(e);
             return;
         }
         if (routine.Current is WaitForEndOfFrame)
