@@ -18,7 +18,7 @@ public class CreatorScript : MonoBehaviour
     public float spawnTime;
     public GameObject thingPrefab;
     private Vector3[][] pos = new Vector3[4][]; // All posibilty
-    private int currentNumberOfSwpan;
+    private int currentNumberOfSpawns;
 
     private CreatorsManager creatorManager;
 
@@ -74,11 +74,11 @@ public class CreatorScript : MonoBehaviour
         if (!started) return;
 
         if (readyToSpawn) {
-            currentNumberOfSwpan++;
+            currentNumberOfSpawns++;
             readyToSpawn = false;
             Invoke("ResetReadyToSpawn", spawnTime);
             Instantiate(thingPrefab, start.transform.position, Quaternion.identity);
-            if (currentNumberOfSwpan >= currentWave * 1.2f + (10 - currentWave))
+            if (currentNumberOfSpawns >= currentWave * 1.2f + (10 - currentWave))
             {
                 Debug.Log("STOOOOOOOOOP");
                 creatorManager.StopSpawn();
