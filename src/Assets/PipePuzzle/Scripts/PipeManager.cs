@@ -6,7 +6,7 @@ using UnityEngine;
 public class PipeManager : MonoBehaviour
 {
     GameObject selectedPipe;
-    GameObject placeHolderTmp;
+    GameObject hoveredPlaceHolder;
     bool hasPlaced = false;
     bool isInLimite = true;
 
@@ -26,10 +26,10 @@ public class PipeManager : MonoBehaviour
                 return;
             }
 
-            if (!placeHolderTmp.GetComponent<PlaceHolderScript>().isEmpty)
+            if (!hoveredPlaceHolder.GetComponent<PlaceHolderScript>().isEmpty)
                 return;
 
-            placeHolderTmp.GetComponent<PlaceHolderScript>().isEmpty = false;
+            hoveredPlaceHolder.GetComponent<PlaceHolderScript>().isEmpty = false;
             // Place the pipe
             GameObject go = Instantiate(selectedPipe);
             PipeScript pipeScript = go.GetComponent<PipeScript>();
@@ -67,7 +67,7 @@ public class PipeManager : MonoBehaviour
             return;
         }
         isInLimite = true;
-        placeHolderTmp = placeHolder;
+        hoveredPlaceHolder = placeHolder;
         selectedPipe.transform.position = placeHolder.transform.position;
     }
 
