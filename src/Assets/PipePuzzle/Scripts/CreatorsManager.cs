@@ -36,40 +36,40 @@ public class CreatorsManager : MonoBehaviour
         spawns.Clear();
         if (currentWave == 1 || currentWave == 2) // Only 1 spawn
         {
-            GameObject tmp = Instantiate(spawnPrefab);
+            GameObject spawn = Instantiate(spawnPrefab);
             yield return new WaitForEndOfFrame(); // Wait for the spawn startPoint and endpoint to initialize
-            tmp.GetComponent<CreatorScript>().StartCreator(currentWave);
-            spawns.Add(tmp);
+            spawn.GetComponent<CreatorScript>().StartCreator(currentWave);
+            spawns.Add(spawn);
             runningSpawns++;
         }
         else if (currentWave == 3) // 2 creators at vertical level
         {
-            GameObject tmp = Instantiate(spawnPrefab);
+            GameObject spawn = Instantiate(spawnPrefab);
             yield return new WaitForEndOfFrame();
-            tmp.GetComponent<CreatorScript>().StartCreator(currentWave);
-            spawns.Add(tmp);
+            spawn.GetComponent<CreatorScript>().StartCreator(currentWave);
+            spawns.Add(spawn);
             runningSpawns++;
 
-            tmp = Instantiate(spawnPrefab);
+            spawn = Instantiate(spawnPrefab);
             yield return new WaitForEndOfFrame();
-            tmp.GetComponent<CreatorScript>().StartCreator(currentWave);
-            spawns.Add(tmp);
+            spawn.GetComponent<CreatorScript>().StartCreator(currentWave);
+            spawns.Add(spawn);
             runningSpawns++;
         }
         else if (currentWave >= 4) // 2 creator 1 on each axis
         {
-            GameObject tmp = Instantiate(spawnPrefab);
+            GameObject spawn = Instantiate(spawnPrefab);
             yield return new WaitForEndOfFrame();
-            tmp.GetComponent<CreatorScript>().isVertical = true;
-            tmp.GetComponent<CreatorScript>().StartCreator(currentWave);
-            spawns.Add(tmp);
+            spawn.GetComponent<CreatorScript>().isVertical = true;
+            spawn.GetComponent<CreatorScript>().StartCreator(currentWave);
+            spawns.Add(spawn);
             runningSpawns++;
 
-            tmp = Instantiate(spawnPrefab);
+            spawn = Instantiate(spawnPrefab);
             yield return new WaitForEndOfFrame();
-            tmp.GetComponent<CreatorScript>().isVertical = false;
-            tmp.GetComponent<CreatorScript>().StartCreator(currentWave);
-            spawns.Add(tmp);
+            spawn.GetComponent<CreatorScript>().isVertical = false;
+            spawn.GetComponent<CreatorScript>().StartCreator(currentWave);
+            spawns.Add(spawn);
             runningSpawns++;
         }
 
