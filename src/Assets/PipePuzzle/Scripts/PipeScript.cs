@@ -76,7 +76,7 @@ public class PipeScript : MonoBehaviour
         {
             canRotate = false;
             if (direction != DIRECTION.NONE) {
-                if ((int)direction == 0)
+                if (direction == DIRECTION.TOP)
                     direction = DIRECTION.LEFT;
                 else
                     direction = (DIRECTION)(((int)direction - 1) % 4);
